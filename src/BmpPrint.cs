@@ -28,11 +28,11 @@ namespace FastPrint
             string windowtitle = null;
 
             pd.PrintPage += new PrintPageEventHandler(OnPrintPage);
-            // An unknown name does not fail here; it surfaces from Print() as
-            // InvalidPrinterException.
-            pd.PrinterSettings.PrinterName = (string)PrinterName;
             try
             {
+                // An unknown name does not fail here; it surfaces from Print() as
+                // InvalidPrinterException.
+                pd.PrinterSettings.PrinterName = (string)PrinterName;
                 pd.Print();
             }
             catch (InvalidPrinterException ex)
@@ -82,9 +82,8 @@ namespace FastPrint
 
             if (flag1)
             {
-                // The retry's own result is discarded, so this call still returns false even if
-                // the retry succeeds; each further failure nests another call.
-                StartPrint(this._bitmap, PrinterName);
+                // Each further failure nests another call.
+                return StartPrint(this._bitmap, PrinterName);
             }
 
             if (flag2)

@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Linq;
 using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace FastPrint.Tests
@@ -37,6 +40,38 @@ namespace FastPrint.Tests
             using (var bitmap = new Bitmap(40, 20))
                 Assert.True(new BmpPrint().StartPrint(bitmap, "PDF"));
         }
+
+        [Theory]
+        [InlineData("", "指定されたプリンタが無効、または存在しません")]
+        [InlineData("NoSuchPrinter", "印刷実行時に例外が発生しました")]
+        public void AFailedJobOpensTheDialogThatRetriesThenCancels(string printer, string message)
+        {
+            var answers = new Queue<string>(new[] { "印刷を再試行", "印刷をキャンセル" });
+            var dialogs = new List<Form>();
+            var texts = new List<string>();
+            EventHandler answer = (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !dialogs.Contains(f));
+                if (form == null) return;
+                dialogs.Add(form);
+                var controls = All(form).ToList();
+                var click = answers.Dequeue();
+                texts.Add(string.Join("\n", controls.Select(c => c.Text)));
+                ((Button)controls.First(c => c.Text == click)).PerformClick();
+            };
+            Application.Idle += answer;
+            try
+            {
+                using (var bitmap = new Bitmap(40, 20))
+                    Assert.False(new BmpPrint().StartPrint(bitmap, printer));
+            }
+            finally { Application.Idle -= answer; }
+            Assert.Equal(2, texts.Count);
+            Assert.All(texts, text => Assert.Contains(message, text));
+        }
+
+        static IEnumerable<Control> All(Control parent) =>
+            parent.Controls.Cast<Control>().SelectMany(c => All(c).Prepend(c));
 
         [Fact]
         public void OnPrintPageFitsThePictureIntoTheMarginsAndCentresIt()
