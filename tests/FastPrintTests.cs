@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Linq;
@@ -42,9 +43,10 @@ namespace FastPrint.Tests
         }
 
         [Theory]
-        [InlineData("", "指定されたプリンタが無効、または存在しません")]
-        [InlineData("NoSuchPrinter", "印刷実行時に例外が発生しました")]
-        public void AFailedJobOpensTheDialogThatRetriesThenCancels(string printer, string message)
+        [InlineData("", "指定されたプリンタが無効、または存在しません", false)]
+        [InlineData("NoSuchPrinter", "印刷実行時に例外が発生しました", false)]
+        [InlineData("AddedBeforeTheRetry", "印刷実行時に例外が発生しました", true)]
+        public void AFailedJobOpensTheDialogThatRetriesThenPrintsOrCancels(string printer, string message, bool added)
         {
             var answers = new Queue<string>(new[] { "印刷を再試行", "印刷をキャンセル" });
             var dialogs = new List<Form>();
@@ -56,6 +58,11 @@ namespace FastPrint.Tests
                 dialogs.Add(form);
                 var controls = All(form).ToList();
                 var click = answers.Dequeue();
+                if (added)
+                {
+                    Lpadmin($"-p {printer} -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_opt.ppd");
+                    _ = PrinterSettings.InstalledPrinters; // Mono reads the printer list again only here
+                }
                 texts.Add(string.Join("\n", controls.Select(c => c.Text)));
                 ((Button)controls.First(c => c.Text == click)).PerformClick();
             };
@@ -63,12 +70,18 @@ namespace FastPrint.Tests
             try
             {
                 using (var bitmap = new Bitmap(40, 20))
-                    Assert.False(new BmpPrint().StartPrint(bitmap, printer));
+                    Assert.Equal(added, new BmpPrint().StartPrint(bitmap, printer));
             }
-            finally { Application.Idle -= answer; }
-            Assert.Equal(2, texts.Count);
+            finally
+            {
+                Application.Idle -= answer;
+                if (added) Lpadmin("-x " + printer);
+            }
+            Assert.Equal(added ? 1 : 2, texts.Count);
             Assert.All(texts, text => Assert.Contains(message, text));
         }
+
+        static void Lpadmin(string arguments) => Process.Start("lpadmin", arguments).WaitForExit();
 
         static IEnumerable<Control> All(Control parent) =>
             parent.Controls.Cast<Control>().SelectMany(c => All(c).Prepend(c));
