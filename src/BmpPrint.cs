@@ -21,8 +21,8 @@ namespace FastPrint
             this._bitmap = bitmap;   // 印刷する画像データをセットする
 
 
-            bool flag1 = false;
-            bool flag2 = false;
+            bool retry = false;
+            bool openDevices = false;
             string content = null;
             string expandedInformation = null;
             string windowtitle = null;
@@ -72,21 +72,21 @@ namespace FastPrint
 
                 if (result == retryButton)
                 {
-                    flag1 = true;
+                    retry = true;
                 }
                 else if (result == devicesButton)
                 {
-                    flag2 = true;
+                    openDevices = true;
                 }
             }
 
-            if (flag1)
+            if (retry)
             {
                 // Each further failure nests another call.
                 return StartPrint(this._bitmap, PrinterName);
             }
 
-            if (flag2)
+            if (openDevices)
             {
                 // This shell GUID opens the Devices and Printers folder.
                 System.Diagnostics.Process.Start("explorer.exe", "shell:::{A8A91A66-3A7D-4424-8D24-04E180695C7A}");
