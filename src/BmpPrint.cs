@@ -25,7 +25,7 @@ namespace FastPrint
             bool openDevices = false;
             string content = null;
             string expandedInformation = null;
-            string windowtitle = null;
+            string summary = null;
 
             pd.PrintPage += new PrintPageEventHandler(OnPrintPage);
             try
@@ -37,25 +37,25 @@ namespace FastPrint
             }
             catch (InvalidPrinterException ex)
             {
-                windowtitle = "指定されたプリンタが無効、または存在しません";
+                summary = "指定されたプリンタが無効、または存在しません";
                 expandedInformation = ex.ToString();
                 content = ex.Message;
             }
             catch (Exception ex)
             {
-                windowtitle = "印刷実行時に例外が発生しました";
+                summary = "印刷実行時に例外が発生しました";
                 expandedInformation = ex.ToString();
                 content = ex.Message;
             }
 
-            // A null title means neither catch ran, so the job was submitted.
-            if (windowtitle == null) return true;  //印刷に成功したらtrueを返す
+            // A null summary means neither catch ran, so the job was submitted.
+            if (summary == null) return true;  //印刷に成功したらtrueを返す
             
             using (var dialog = new Ookii.Dialogs.WinForms.TaskDialog())
             {
                 dialog.WindowTitle = "印刷";
                 dialog.MainInstruction = "印刷に失敗しました";
-                dialog.Content = $"{windowtitle}\r\nメッセージ:{content}";
+                dialog.Content = $"{summary}\r\nメッセージ:{content}";
                 dialog.ButtonStyle = Ookii.Dialogs.WinForms.TaskDialogButtonStyle.CommandLinks;
                 dialog.MainIcon = Ookii.Dialogs.WinForms.TaskDialogIcon.Error;
                 dialog.ExpandedInformation = $"例外の詳細:\r\n{expandedInformation}";
