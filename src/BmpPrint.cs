@@ -32,7 +32,7 @@ namespace FastPrint
             {
                 // An unknown name does not fail here; it surfaces from Print() as
                 // InvalidPrinterException.
-                pd.PrinterSettings.PrinterName = (string)PrinterName;
+                pd.PrinterSettings.PrinterName = PrinterName;
                 pd.Print();
             }
             catch (InvalidPrinterException ex)
@@ -101,8 +101,8 @@ namespace FastPrint
             System.Drawing.Rectangle bounds = e.MarginBounds;
 
             // ビットマップ画像の幅と高さの縮小率を求める
-            float ratio = (float)Math.Min((float)bounds.Width / (float)_bitmap.Width,
-                                          (float)bounds.Height / (float)_bitmap.Height);
+            float ratio = Math.Min((float)bounds.Width / _bitmap.Width,
+                                   (float)bounds.Height / _bitmap.Height);
 
             // 印刷する幅と高さ（1ページに収まるように縮小）を求める
             int drawWidth = (int)(_bitmap.Width * ratio);
